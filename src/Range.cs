@@ -217,3 +217,60 @@ public class RangeInt {
 		return asString;
 	}
 }
+
+[System.Serializable]
+public class RangeFloat {
+	public float min;
+	public float max;
+	public bool invert;
+	
+	public RangeFloat(float min, float max) {
+		this.min = min;
+		this.max = max;
+	}
+	
+	public RangeFloat(float min, float max, bool invert) {
+		this.min = min;
+		this.max = max;
+		this.invert = invert;
+	}
+	
+	/// <summary>
+	/// Not clamped; inverted, percent 0 gives max and 1 gives min.
+	/// </summary>
+	public float ValueFromPercent(float percent) {
+		if(invert) return min + (max - min) * (1f - percent);
+		return min + (max - min) * percent;
+	}
+	
+	/// <summary>
+	/// Not clamped; an empty range (min equal to max) gives 0, or 1 when inverted.
+	/// </summary>
+	public float PercentFromValue(float value) {
+		float percent = (max == min) ? 0f : (value - min) / (max - min);
+		return invert ? 1f - percent : percent;
+	}
+	
+	/// <summary>
+	/// clampMin treats a value below min as min and clampMax one above max as max, so for a
+	/// normal range the result stays at 0 below min and at 1 above max.
+	/// </summary>
+	public float PercentFromValue(float value, bool clampMin, bool clampMax) {
+		if(clampMin && value < min) value = min;
+		if(clampMax && value > max) value = max;
+		return PercentFromValue(value);
+	}
+	
+	public float Random() {
+		return UnityEngine.Random.Range(min, max);
+	}
+	
+	/// <summary>
+	/// Rounds to the nearest multiple of step; a step of 0 leaves the value unrounded.
+	/// </summary>
+	public float Random(float step) {
+		float value = Random();
+		if(step == 0f) return value;
+		return (float) Math.Round(value / step) * step;
+	}
+}

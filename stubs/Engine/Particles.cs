@@ -1,0 +1,97 @@
+// Stand-in for part of the Unity engine: particle systems, with no simulation and no drawing. Emit counts
+// particles, each living startLifetime.constantMax seconds of game time; the modules write through to their
+// system, as in Unity.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class ParticleSystem : Component
+    {
+        private MinMaxGradient mStartColor = new MinMaxGradient(Color.white);
+        private MinMaxCurve mStartLifetime = 5f;
+        private float mRadius = 1f;
+        private bool mPlaying = true;
+        // The death times of the living particles.
+        private List<float> mDeaths = new List<float>();
+
+        public MainModule main { get { return new MainModule(this); } }
+        public ShapeModule shape { get { return new ShapeModule(this); } }
+
+        public bool isPlaying { get { return mPlaying; } }
+        public bool isStopped { get { return !mPlaying; } }
+
+        public int particleCount
+        {
+            get
+            {
+                mDeaths.RemoveAll(death => death <= Time.time);
+                return mDeaths.Count;
+            }
+        }
+
+        // Not a Unity API: all the particles emitted so far, for checks.
+        public int emittedCount { get; private set; }
+
+        public void Emit(int count)
+        {
+            for (int i = 0; i < count; i++) mDeaths.Add(Time.time + mStartLifetime.constantMax);
+            emittedCount += Math.Max(count, 0);
+        }
+
+        public void Play() { mPlaying = true; }
+
+        public void Stop() { mPlaying = false; }
+
+        public void Clear() { mDeaths.Clear(); }
+
+        public struct MainModule
+        {
+            private readonly ParticleSystem mSystem;
+
+            internal MainModule(ParticleSystem system) { mSystem = system; }
+
+            public MinMaxGradient startColor { get { return mSystem.mStartColor; } set { mSystem.mStartColor = value; } }
+            public MinMaxCurve startLifetime { get { return mSystem.mStartLifetime; } set { mSystem.mStartLifetime = value; } }
+        }
+
+        public struct ShapeModule
+        {
+            private readonly ParticleSystem mSystem;
+
+            internal ShapeModule(ParticleSystem system) { mSystem = system; }
+
+            public float radius { get { return mSystem.mRadius; } set { mSystem.mRadius = value; } }
+        }
+
+        public struct MinMaxGradient
+        {
+            public MinMaxGradient(Color color) { this.color = color; }
+
+            public Color color { get; set; }
+
+            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
+        }
+
+        public struct MinMaxCurve
+        {
+            public MinMaxCurve(float constant) : this(constant, constant) { }
+
+            public MinMaxCurve(float min, float max)
+            {
+                constantMin = min;
+                constantMax = max;
+            }
+
+            public float constantMin { get; set; }
+            public float constantMax { get; set; }
+            public float constant { get { return constantMax; } set { constantMax = value; } }
+
+            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+        }
+    }
+
+    public sealed class ParticleSystemRenderer : Renderer
+    {
+    }
+}
