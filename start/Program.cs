@@ -45,5 +45,9 @@ public static class Program
             Console.WriteLine(scene.Status());
         }
         Application.Quit();
+        foreach (string file in System.IO.Directory.GetFiles(EngineHost.DataFolder, "*", System.IO.SearchOption.AllDirectories))
+        {
+            Console.WriteLine("file: " + file);
+        }
     }
 }

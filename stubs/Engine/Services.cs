@@ -33,15 +33,9 @@ namespace UnityEngine.Analytics
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum UserState { Online, OnlineAndAway, OnlineAndBusy, Offline, Playing }
-
     public interface IUserProfile
     {
-        string userName { get; }
         string id { get; }
-        bool isFriend { get; }
-        UserState state { get; }
-        Texture2D image { get; }
     }
 
     public interface IScore
