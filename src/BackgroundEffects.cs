@@ -128,7 +128,8 @@ public class BackgroundEffects : MonoBehaviour
 	public void StartEffectLoop ()
 	{
 		if (startRoutine == null && gameObject.activeInHierarchy) {
-			startRoutine = StartCoroutine (StartEffectLoopRoutine ());
+			Coroutine routine = StartCoroutine (StartEffectLoopRoutine ());
+			if (!mStartPossible) startRoutine = routine;
 		}
 	}
 

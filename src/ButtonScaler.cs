@@ -151,7 +151,7 @@ public class ButtonScaler : MonoBehaviour
 		}
 		else
 		{
-			return reactOnInteractableState && drivingButton.interactable;
+			return !reactOnInteractableState || drivingButton.interactable;
 		}
 	}
 }

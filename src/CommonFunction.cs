@@ -267,6 +267,7 @@ public static class CommonFunction
     {
         int width = to.x - from.x;
         int height = to.y - from.y;
+        RenderTexture previousTarget = camera.targetTexture;
         camera.targetTexture = renderTexture;
         camera.Render();
         RenderTexture previous = RenderTexture.active;
@@ -275,7 +276,7 @@ public static class CommonFunction
         texture.ReadPixels(new Rect(from.x, from.y, width, height), 0, 0);
         texture.Apply();
         RenderTexture.active = previous;
-        camera.targetTexture = null;
+        camera.targetTexture = previousTarget;
         return texture;
     }
 

@@ -126,6 +126,7 @@ public class InGameMusicController : MonoBehaviour
         mCurrentAudioPoolObject.audioSource.Stop();
         for (int i = 0; i < mActiveAudioPoolObjects.Count; i++)
         {
+            DOTween.Kill(mActiveAudioPoolObjects[i].audioSource);
             mActiveAudioPoolObjects[i].audioSource.Stop();
             mActiveAudioPoolObjects[i].Pop();
         }

@@ -52,11 +52,11 @@ public class ParticleListEmitterSetting : MonoBehaviour {
     }
 
     public void Burst() {
-        this.mCoroutine = StartCoroutine(this.BurstRoutine(this.emitVolume.Random()));
+        this.Burst(this.emitVolume);
     }
 
     public void Burst(float particleCountInPercent) {
-        this.mCoroutine = StartCoroutine(this.BurstRoutine(this.emitVolume.ValueFromPercent(particleCountInPercent)));
+        StartCoroutine(this.BurstRoutine(particleCountInPercent));
     }
 
     public void Burst(RangeInt particleCountRange) {
@@ -66,7 +66,10 @@ public class ParticleListEmitterSetting : MonoBehaviour {
     }
 
     public IEnumerator BurstRoutine(float particleCountInPercent) {
-        yield return this.BurstRoutine(this.emitVolume.ValueFromPercent(particleCountInPercent));
+        for (int i = 0; i < this.targetParticleSystems.Length; i++) {
+            this.mCoroutine = StartCoroutine(this.BurstRoutine(this.emitVolume.ValueFromPercent(particleCountInPercent), i));
+        }
+        yield break;
     }
 
     public IEnumerator BurstRoutine(int index) {

@@ -116,8 +116,8 @@ public class SwipeDetectionModule : MonoBehaviour {
     bool swipeEnded;
 
     /// <summary>
-    /// Screen-space pixels. The end position is written only on release, so swipes checked while
-    /// still held use the last stored end position.
+    /// Screen-space pixels. The end position is written on release and, while held, by Swiping
+    /// with the pointer's current position.
     /// </summary>
     private Vector2 firstPressPos;
     private Vector2 secondPressPos;
@@ -213,7 +213,7 @@ public class SwipeDetectionModule : MonoBehaviour {
                 //if not yet released
             } else if ( touch.phase != TouchPhase.Ended  ) {
                 // This branch also handles Moved, Stationary and Canceled touches. Swipes
-                // triggered here use the stored end position, not the current one.
+                // triggered here use the touch's current position.
                 Swiping( touch.position );
                 //if we want the check the swipe while still pressed down
                 if ( triggerSwipeAtMinLength ) {
@@ -347,7 +347,7 @@ public class SwipeDetectionModule : MonoBehaviour {
 
 
     void Swiping( Vector2 currentPosition ) {
-
+        secondPressPos = currentPosition;
         Vector2 currentSwipe = currentPosition - firstPressPos;
 
         // Returns early until the drag first reaches the minimum length; after that, the flag

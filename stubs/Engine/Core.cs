@@ -878,9 +878,11 @@ namespace UnityEngine
             return path;
         }
 
-        // A fresh world: no objects, time at 0, no input, player prefs read again from dataFolder.
+        // A fresh world: no objects (the old ones read as destroyed, as after a scene unload), time at 0,
+        // no input, player prefs read again from dataFolder.
         public static void Reset(string dataFolder = null)
         {
+            foreach (GameObject old in kObjects) foreach (Object part in old.mComponents.Append<Object>(old)) part.mDestroyed = true;
             kObjects.Clear();
             kCoroutines.Clear();
             kDestroyQueue.Clear();

@@ -180,10 +180,12 @@ namespace UnityEngine.UI
         public float scrollSensitivity { get; set; } = 1;
         public Vector2 velocity { get; set; }
 
-        private void Move(Vector2 delta)
+        // Moves content by delta along the allowed axes and returns the move made.
+        private Vector2 Move(Vector2 delta)
         {
-            if (content == null) return;
-            content.anchoredPosition += new Vector2(horizontal ? delta.x : 0, vertical ? delta.y : 0);
+            delta = new Vector2(horizontal ? delta.x : 0, vertical ? delta.y : 0);
+            if (content != null) content.anchoredPosition += delta;
+            return delta;
         }
 
         public virtual void OnInitializePotentialDrag(PointerEventData eventData)
@@ -201,8 +203,8 @@ namespace UnityEngine.UI
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (!mDragging || !IsActive()) return;
-            Move(eventData.delta);
-            if (Time.unscaledDeltaTime > 0) velocity = eventData.delta / Time.unscaledDeltaTime;
+            Vector2 moved = Move(eventData.delta);
+            if (Time.unscaledDeltaTime > 0) velocity = moved / Time.unscaledDeltaTime;
         }
 
         public virtual void OnEndDrag(PointerEventData eventData)
