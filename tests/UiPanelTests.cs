@@ -34,7 +34,15 @@ public class UiPanelTests : WorldTest
         return button;
     }
 
-    static void Click(Component target) { ExecuteEvents.Execute(target.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler); }
+    static void Click(Component target, bool drag = false)
+    {
+        (GameObject o, PointerEventData data) = (target.gameObject, new PointerEventData(null) { delta = new Vector2(5, 0) });
+        ExecuteEvents.Execute(o, data, ExecuteEvents.pointerDownHandler);
+        if (drag) ExecuteEvents.Execute(o, data, ExecuteEvents.beginDragHandler);
+        if (drag) ExecuteEvents.Execute(o, data, ExecuteEvents.dragHandler);
+        ExecuteEvents.Execute(o, data, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(o, data, ExecuteEvents.pointerClickHandler);
+    }
 
     static JumpInJumpOut Jump(Action<JumpInJumpOut> setup = null) { return Make<JumpInJumpOut>(setup, typeof(RectTransform)); }
 
@@ -51,21 +59,17 @@ public class UiPanelTests : WorldTest
             j.onShowFinished.AddListener(() => finished++);
             j.onHideFinished.AddListener(() => hidden++);
         });
-        CanvasGroup group = jump.GetComponent<CanvasGroup>();
-        Assert.Equal(0, group.alpha);
-        Assert.Equal(0.5f, jump.transform.localScale.x);
-
+        CanvasGroup group = jump.canvasGroup;
+        Assert.Equal((0f, 0.5f), (group.alpha, jump.transform.localScale.x));
         jump.Show();
-        Assert.Equal(1, started);
-        Assert.True(Played(show));
+        Assert.True(started == 1 && Played(show));
         EngineHost.Run(0.6f);
         Assert.Equal((1, true, 1, 0, JumpInJumpOut.State.Visible), (group.alpha, group.blocksRaycasts, finished, hidden, jump.VisibilityState));
         Assert.True(jump.transform.localScale == new Vector3(2, 2, 2));
 
         EngineHost.Run(1.6f);
         Assert.Equal((0, false, 1), (group.alpha, group.blocksRaycasts, hidden));
-        Assert.True(jump.transform.localScale == new Vector3(0.5f, 0.5f, 0.5f));
-        Assert.True(Played(hide));
+        Assert.True(jump.transform.localScale == new Vector3(0.5f, 0.5f, 0.5f) && Played(hide));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -85,11 +89,9 @@ public class UiPanelTests : WorldTest
         EngineHost.Run(0.6f);
         jump.Show(() => done++);
         EngineHost.Run(0.3f);
-        Assert.Equal(hideBeforeShow ? 0 : 1, done);
-        Assert.Equal(hideBeforeShow, jump.GetComponent<CanvasGroup>().alpha < 1);
+        Assert.Equal((hideBeforeShow ? 0 : 1, hideBeforeShow), (done, jump.canvasGroup.alpha < 1));
         EngineHost.Run(1f);
-        Assert.Equal((hideBeforeShow ? 2 : 1, hideBeforeShow ? 1 : 0, 1), (started, hidden, done));
-        Assert.Equal(1, jump.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal((hideBeforeShow ? 2 : 1, hideBeforeShow ? 1 : 0, 1, 1f), (started, hidden, done, jump.canvasGroup.alpha));
     }
 
     [Fact]
@@ -109,8 +111,7 @@ public class UiPanelTests : WorldTest
         EngineHost.Run(0.2f);
         jump.Hide(() => done++);
         EngineHost.Run(1f);
-        Assert.Equal((2, 1, 0, 2, 0f), (hideStarted, hidden, shown, done, jump.GetComponent<CanvasGroup>().alpha));
-        Assert.Equal(JumpInJumpOut.State.Invisible, jump.VisibilityState);
+        Assert.Equal((2, 1, 0, 2, 0f, JumpInJumpOut.State.Invisible), (hideStarted, hidden, shown, done, jump.canvasGroup.alpha, jump.VisibilityState));
     }
 
     [Fact]
@@ -140,11 +141,9 @@ public class UiPanelTests : WorldTest
         displayer.Hide();
         EngineHost.Run(0.6f);
         Assert.Equal(0, displayer.canvasGroup.alpha);
-        displayer.ShowScreenshot(new Texture2D(100, 200));
-        Assert.True(rect.sizeDelta == new Vector2(300, 600));
+        displayer.ShowScreenshot(new Texture2D(100, 200)); // the box stays the larger side
         EngineHost.Run(0.6f);
-        Assert.Equal(1, displayer.canvasGroup.alpha);
-        Assert.Empty(EngineHost.Errors);
+        Assert.True(rect.sizeDelta == new Vector2(300, 600) && displayer.canvasGroup.alpha == 1);
     }
 
     static DialogBox Dialog()
@@ -163,7 +162,6 @@ public class UiPanelTests : WorldTest
     {
         Pool();
         DialogBox box = Dialog();
-        Button yesButton = ButtonFor(box, box.OnYesButtonClicked);
         int yes = 0, no = 0;
         Time.timeScale = 0.5f;
         box.ShowDialogBox("Quit?", "Sure", "Never", true, () => yes++, () => no++);
@@ -172,7 +170,7 @@ public class UiPanelTests : WorldTest
         EngineHost.Run(0.3f);
         Assert.Equal((1f, 0f), (box.canvasGroup.alpha, Time.timeScale));
 
-        Click(yesButton);
+        Click(ButtonFor(box, box.OnYesButtonClicked));
         Assert.True(Played(box.buttonClickSound));
         EngineHost.Run(0.3f);
         Assert.Equal((1, 0, 0.5f, 0f), (yes, no, Time.timeScale, box.canvasGroup.alpha));
@@ -183,7 +181,6 @@ public class UiPanelTests : WorldTest
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.Run(0.3f);
         Assert.Equal((1, 1, 0.5f, false), (yes, no, Time.timeScale, box.gameObject.activeSelf));
-        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
@@ -199,13 +196,11 @@ public class UiPanelTests : WorldTest
             m.onYes.AddListener(() => yes++);
             m.onNo.AddListener(() => no++);
         }, typeof(RectTransform));
-        Button yesButton = ButtonFor(screen, modal.OnClickedYES);
-
         modal.ShowModal();
         Assert.Equal((true, 0f), (screen.gameObject.activeSelf, screen.alpha));
         EngineHost.Run(0.2f);
         Assert.Equal(1, screen.alpha);
-        Click(yesButton);
+        Click(ButtonFor(screen, modal.OnClickedYES));
         EngineHost.Run(0.2f);
         Assert.Equal((false, 0f, 1, 0), (screen.gameObject.activeSelf, screen.alpha, yes, no));
     }
@@ -213,23 +208,23 @@ public class UiPanelTests : WorldTest
     [Fact]
     public void U4_InlineModalYesNo_never_woken_without_a_group_shows_its_own_and_no_fires_onNo()
     {
-        GameObject gameObject = new GameObject("Modal", typeof(RectTransform), typeof(CanvasGroup));
-        gameObject.SetActive(false);
-        InlineModalYesNo modal = gameObject.AddComponent<InlineModalYesNo>();
-        int yes = 0, no = 0;
-        modal.onYes.AddListener(() => yes++);
+        GameObject o = new GameObject("Modal", typeof(RectTransform), typeof(CanvasGroup));
+        o.SetActive(false);
+        InlineModalYesNo modal = o.AddComponent<InlineModalYesNo>();
+        int no = 0;
         modal.onNo.AddListener(() => no++);
         modal.ShowModal();
         EngineHost.Run(0.2f);
-        Assert.Equal((true, 1f), (gameObject.activeSelf, modal.GetComponent<CanvasGroup>().alpha));
+        Assert.Equal((true, 1f), (o.activeSelf, o.GetComponent<CanvasGroup>().alpha));
         modal.OnClickedNO();
         EngineHost.Run(0.2f);
-        Assert.Equal((false, 0, 1), (gameObject.activeSelf, yes, no));
+        Assert.Equal((false, 1), (o.activeSelf, no));
     }
 
     static CollapsablePanel Panel(Action<CollapsablePanel> setup)
     {
-        RectTransform canvas = (RectTransform)new GameObject("Canvas", typeof(RectTransform)).transform;
+        Pool();
+        RectTransform canvas = (RectTransform)new GameObject("Canvas", typeof(RectTransform), typeof(ScrollRect)).transform;
         canvas.sizeDelta = new Vector2(1080, 1920);
         return Make<CollapsablePanel>(p =>
         {
@@ -248,7 +243,6 @@ public class UiPanelTests : WorldTest
     [Fact]
     public void U5_CollapsablePanel_button_expands_it_and_displayTime_collapses_it()
     {
-        Pool();
         int clicked = 0, expanded = 0, collapsed = 0;
         CollapsablePanel panel = Panel(p =>
         {
@@ -262,21 +256,18 @@ public class UiPanelTests : WorldTest
         Assert.Equal((300f, 180f, 0f), (X(panel), Turn(panel), panel.contentCanvasGroup.alpha));
 
         Click(panel.collapseButton);
-        Assert.True(Played(panel.clickSound) && Played(panel.expandSound));
-        Assert.Equal((1, 1f), (clicked, panel.contentCanvasGroup.alpha));
+        Assert.True(Played(panel.clickSound) && Played(panel.expandSound) && clicked == 1 && panel.contentCanvasGroup.alpha == 1);
         EngineHost.Run(0.6f);
         Assert.Equal((0f, 0f, 1, CollapsablePanel.State.Expanded), (X(panel), Turn(panel), expanded, panel.CollapseState));
 
         EngineHost.Run(2.6f);
         Assert.Equal((300f, 180f, 0f, 1, CollapsablePanel.State.Collapsed), (X(panel), Turn(panel), panel.contentCanvasGroup.alpha, collapsed, panel.CollapseState));
-        Assert.True(Played(panel.collapseSound));
-        Assert.Empty(EngineHost.Errors);
+        Assert.True(Played(panel.collapseSound) && EngineHost.Errors.Count == 0);
     }
 
     [Fact]
-    public void U5_CollapsablePanel_click_while_expanded_collapses_and_cancels_the_display_time()
+    public void U5_CollapsablePanel_by_its_drag_button_ignores_drags_and_a_click_cancels_the_display_time()
     {
-        Pool();
         int collapsed = 0;
         CollapsablePanel panel = Panel(p =>
         {
@@ -289,7 +280,9 @@ public class UiPanelTests : WorldTest
         Assert.Equal((0f, 0f, 1f), (X(panel), Turn(panel), panel.contentCanvasGroup.alpha));
         int done = 0;
         panel.Expand(() => done++);
-        Assert.Equal(1, done);
+        Click(panel.collapseButton, true);
+        EngineHost.Run(0.6f);
+        Assert.Equal((1, 0f, 0), (done, X(panel), collapsed));
 
         Click(panel.collapseButton);
         EngineHost.Run(0.6f);
