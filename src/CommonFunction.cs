@@ -47,9 +47,6 @@ public static class CommonFunction
     /// </summary>
     public static Color GetColorByInterpolation(Color[] colors, int steps, int index)
     {
-        if (colors == null || colors.Length == 0) return Color.white;
-        steps = Math.Max(steps, 1);
-        index = Math.Max(index, 0);
         Color from = colors[(index / steps) % colors.Length];
         Color to = colors[(index / steps + 1) % colors.Length];
         float t = (float)(index % steps) / steps;

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Pool of PoolObjects copied from instancingObject: Pop hands out an inactive one (a new copy
-/// under this pool when none is left), Push deactivates it and keeps it for the next Pop.
+/// Pool of PoolObjects copied from instancingObject: Pop hands out a kept one (a new copy under
+/// this pool when none is left), Push deactivates it and keeps it for the next Pop.
 /// </summary>
 public class PoolMaster : MonoBehaviour
 {
@@ -12,29 +12,16 @@ public class PoolMaster : MonoBehaviour
     private Stack<PoolObject> mItems = new Stack<PoolObject>();
     private List<PoolObject> mActiveObjects = new List<PoolObject>();
 
-    private void Awake()
-    {
-        foreach (PoolObject item in GetComponentsInChildren<PoolObject>(true))
-        {
-            if (item.gameObject == instancingObject) continue;
-            item.pool = this;
-            if (item.gameObject.activeSelf) mActiveObjects.Add(item);
-            else mItems.Push(item);
-        }
-    }
-
     public PoolObject Pop(bool setActive = true)
     {
-        PoolObject instance = null;
-        // Items destroyed while in the pool compare equal to null and are dropped.
-        while (instance == null && mItems.Count > 0) instance = mItems.Pop();
-        if (instance == null)
+        if (mItems.Count == 0)
         {
-            GameObject copy = (GameObject)Instantiate(instancingObject, Vector3.zero, Quaternion.identity, transform);
+            GameObject copy = Instantiate(instancingObject, Vector3.zero, Quaternion.identity, transform);
             copy.layer = gameObject.layer;
-            instance = copy.GetComponent<PoolObject>();
+            mItems.Push(copy.GetComponent<PoolObject>());
         }
 
+        PoolObject instance = mItems.Pop();
         instance.pool = this;
         RegisterInActivePool(instance);
         instance.gameObject.SetActive(setActive);
@@ -45,7 +32,7 @@ public class PoolMaster : MonoBehaviour
     {
         poolObject.gameObject.SetActive(false);
         UnregisterFromActivePool(poolObject);
-        if (!mItems.Contains(poolObject)) mItems.Push(poolObject);
+        mItems.Push(poolObject);
     }
 
     public void UnregisterFromActivePool(PoolObject poolObject)
@@ -55,6 +42,6 @@ public class PoolMaster : MonoBehaviour
 
     public void RegisterInActivePool(PoolObject poolObject)
     {
-        if (!mActiveObjects.Contains(poolObject)) mActiveObjects.Add(poolObject);
+        mActiveObjects.Add(poolObject);
     }
 }

@@ -6,18 +6,17 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        private int mSamples, mChannels, mFrequency;
+        private int mSamples, mFrequency;
 
         private AudioClip() { }
 
         public int samples { get { return mSamples; } }
-        public int channels { get { return mChannels; } }
         public int frequency { get { return mFrequency; } }
         public float length { get { return mFrequency > 0 ? (float)mSamples / mFrequency : 0; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, mSamples = lengthSamples, mChannels = channels, mFrequency = frequency };
+            return new AudioClip { name = name, mSamples = lengthSamples, mFrequency = frequency };
         }
     }
 

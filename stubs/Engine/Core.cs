@@ -39,13 +39,7 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public static implicit operator bool(Object o) { return !IsNull(o); }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity); }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, true, position, rotation); }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, true, position, rotation); }
 
@@ -53,10 +47,6 @@ namespace UnityEngine
         {
             if (!IsNull(obj)) EngineHost.kDestroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
-
-        public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
-
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -71,8 +61,6 @@ namespace UnityEngine
         internal readonly List<Component> mComponents = new List<Component>();
         internal bool mActiveSelf = true;
         private Transform mTransform;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
         {
@@ -90,7 +78,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return mTransform; } }
-        public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf { get { return mActiveSelf; } }
@@ -177,8 +164,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return mComponents.OfType<T>().ToArray(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> result = new List<T>();
@@ -223,11 +208,8 @@ namespace UnityEngine
 
         public bool CompareTag(string value) { return mGameObject.CompareTag(value); }
         public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -267,15 +249,9 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.mDone = true; }
-
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, routine); }
-
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -308,7 +284,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
         public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
         public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
-        public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -324,14 +299,10 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public int childCount { get { return mChildren.Count; } }
 
         public Transform parent { get { return mParent; } set { SetParent(value); } }
-
-        public Transform GetChild(int index) { return mChildren[index]; }
 
         public IEnumerator GetEnumerator() { return mChildren.ToList().GetEnumerator(); }
 
@@ -370,14 +341,6 @@ namespace UnityEngine
             if (wasActive != gameObject.activeInHierarchy) gameObject.ActiveChanged(!wasActive);
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) mLocalRotation = mLocalRotation * Quaternion.Euler(eulers);
-            else rotation = Quaternion.Euler(eulers) * rotation;
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
-
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
         {
             if (relativeTo == Space.Self) mLocalRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis);
@@ -404,8 +367,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 anchorMin { get { return mAnchorMin; } set { mAnchorMin = value; } }
-        public Vector2 anchorMax { get { return mAnchorMax; } set { mAnchorMax = value; } }
         public Vector2 pivot { get { return mPivot; } set { mPivot = value; } }
         public Vector2 sizeDelta { get { return mSizeDelta; } set { mSizeDelta = value; } }
 
@@ -541,20 +502,18 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Return = 13, Escape = 27, Space = 32,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         UpArrow = 273, DownArrow, RightArrow, LeftArrow
@@ -568,7 +527,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
         public static Touch[] touches { get { return (Touch[])kTouches.Clone(); } }
-        public static int touchCount { get { return kTouches.Length; } }
 
         public static bool GetKeyDown(KeyCode key) { return kKeysDown.Contains(key); }
         public static bool GetMouseButton(int button) { return kMouse[button]; }
@@ -577,7 +535,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return kTouches[index]; }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer, LinuxEditor }
+    public enum RuntimePlatform { LinuxPlayer, Android }
 
     public static class Application
     {
@@ -1057,7 +1015,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { mListeners.Add(call); }
-        public void RemoveListener(UnityAction call) { mListeners.Remove(call); }
         public void Invoke() { foreach (UnityAction listener in mListeners.ToArray()) listener(); }
     }
 
@@ -1065,7 +1022,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { mListeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { mListeners.Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> listener in mListeners.ToArray()) listener(arg0); }
     }
 
@@ -1073,7 +1029,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { mListeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { mListeners.Remove(call); }
         public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> listener in mListeners.ToArray()) listener(arg0, arg1); }
     }
 }

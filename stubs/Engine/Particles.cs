@@ -11,15 +11,11 @@ namespace UnityEngine
         private MinMaxGradient mStartColor = new MinMaxGradient(Color.white);
         private MinMaxCurve mStartLifetime = 5f;
         private float mRadius = 1f;
-        private bool mPlaying = true;
         // The death times of the living particles.
         private List<float> mDeaths = new List<float>();
 
         public MainModule main { get { return new MainModule(this); } }
         public ShapeModule shape { get { return new ShapeModule(this); } }
-
-        public bool isPlaying { get { return mPlaying; } }
-        public bool isStopped { get { return !mPlaying; } }
 
         public int particleCount
         {
@@ -38,12 +34,6 @@ namespace UnityEngine
             for (int i = 0; i < count; i++) mDeaths.Add(Time.time + mStartLifetime.constantMax);
             emittedCount += Math.Max(count, 0);
         }
-
-        public void Play() { mPlaying = true; }
-
-        public void Stop() { mPlaying = false; }
-
-        public void Clear() { mDeaths.Clear(); }
 
         public struct MainModule
         {
@@ -85,7 +75,6 @@ namespace UnityEngine
 
             public float constantMin { get; set; }
             public float constantMax { get; set; }
-            public float constant { get { return constantMax; } set { constantMax = value; } }
 
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }

@@ -9,7 +9,6 @@ namespace UnityEngine
     public sealed class Rigidbody2D : Component
     {
         public float gravityScale { get; set; } = 1f;
-        public Vector2 velocity { get; set; }
     }
 
     public class Collider2D : Behaviour

@@ -14,7 +14,7 @@ namespace UnityEngine
 {
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public sealed class Camera : Behaviour
     {
@@ -25,7 +25,6 @@ namespace UnityEngine
         public RenderTexture targetTexture { get; set; }
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-        public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
         // The enabled camera on an active object tagged MainCamera.
         public static Camera main
@@ -102,8 +101,6 @@ namespace UnityEngine
 
         // The contents are dropped: every pixel goes back to clear.
         public void DiscardContents() { Array.Clear(mPixels); }
-
-        public void Release() { DiscardContents(); }
     }
 
     public class Texture2D : Texture
@@ -115,8 +112,6 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : base(width, height) { format = textureFormat; }
 
         public Color GetPixel(int x, int y) { return mPixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-
-        public Color[] GetPixels() { return (Color[])mPixels.Clone(); }
 
         public void SetPixel(int x, int y, Color color)
         {
@@ -221,7 +216,6 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public Texture GetTexture(string name) { return mTextures.TryGetValue(name, out Texture texture) ? texture : null; }
 
@@ -236,7 +230,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public Material sharedMaterial { get { return mMaterial; } set { mMaterial = value; mMaterialOwner = 0; } }
 
         // As in Unity, reading material first gives this renderer its own copy of the shared material.
         public Material material
@@ -302,12 +295,6 @@ namespace UnityEngine
         public int[] triangles { get { return (int[])mTriangles.Clone(); } set { mTriangles = (int[])value.Clone(); } }
         public int vertexCount { get { return mVertices.Length; } }
 
-        public void Clear()
-        {
-            mVertices = new Vector3[0];
-            mTriangles = new int[0];
-        }
-
         // Joins the instances' meshes: their vertices one after another, each one's triangles shifted to match.
         // Instances carry no transform here, so useMatrices has nothing to apply.
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true, bool hasLightmapData = false)
@@ -339,5 +326,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off, On }
 }

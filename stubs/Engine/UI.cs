@@ -29,8 +29,6 @@ namespace UnityEngine.UI
     {
         private float mScaleFactor = 1;
 
-        public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-
         public float scaleFactor
         {
             get { return mScaleFactor; }
@@ -50,13 +48,6 @@ namespace UnityEngine.UI
         private Coroutine mCrossFade;
 
         public virtual Color color { get { return mColor; } set { mColor = value; } }
-        public bool raycastTarget { get; set; } = true;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
-        }
 
         // Moves color to the target (only its colour and/or alpha part) at once or over duration.
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
@@ -96,7 +87,6 @@ namespace UnityEngine.UI
         private string mText = "";
 
         public virtual string text { get { return mText; } set { mText = value ?? ""; } }
-        public int fontSize { get; set; } = 14;
     }
 
     public class RawImage : MaskableGraphic
@@ -170,7 +160,7 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
         private bool mDragging;
 
@@ -186,11 +176,6 @@ namespace UnityEngine.UI
             delta = new Vector2(horizontal ? delta.x : 0, vertical ? delta.y : 0);
             if (content != null) content.anchoredPosition += delta;
             return delta;
-        }
-
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData)
-        {
-            velocity = Vector2.zero;
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData)

@@ -17,7 +17,6 @@ namespace DG.Tweening
     // Values as in the library, so stored numbers keep their meaning.
     public enum Ease
     {
-        Unset = 0,
         Linear = 1,
         OutQuad = 6,
         InOutQuad = 7,
@@ -102,7 +101,7 @@ namespace DG.Tweening
                     }
                     t -= 2.625f / 2.75f;
                     return 7.5625f * t * t + 0.984375f;
-                default: // Unset and OutQuad: the library's default ease
+                default: // no ease set (0) and OutQuad: the library's default ease
                     return 1f - (1f - t) * (1f - t);
             }
         }
@@ -177,12 +176,6 @@ namespace DG.Tweening
     public static class DOTween
     {
         public static bool defaultTimeScaleIndependent;
-
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-        {
-            float s = getter();
-            return TweenUpdater.Add(null, duration, p => setter(s * (1f - p) + endValue * p));
-        }
 
         public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
         {
