@@ -65,15 +65,8 @@ namespace UnityEngine
 
         public struct MinMaxCurve
         {
-            public MinMaxCurve(float constant) : this(constant, constant) { }
+            public MinMaxCurve(float constant) { constantMax = constant; }
 
-            public MinMaxCurve(float min, float max)
-            {
-                constantMin = min;
-                constantMax = max;
-            }
-
-            public float constantMin { get; set; }
             public float constantMax { get; set; }
 
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }

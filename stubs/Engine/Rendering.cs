@@ -95,9 +95,7 @@ namespace UnityEngine
     {
         public static RenderTexture active { get; set; }
 
-        public int depth { get; set; }
-
-        public RenderTexture(int width, int height, int depth) : base(width, height) { this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) : base(width, height) { }
 
         // The contents are dropped: every pixel goes back to clear.
         public void DiscardContents() { Array.Clear(mPixels); }
@@ -303,7 +301,6 @@ namespace UnityEngine
             List<int> triangles = new List<int>();
             foreach (CombineInstance instance in combine)
             {
-                if (instance.mesh == null) continue;
                 int offset = vertices.Count;
                 triangles.AddRange(instance.mesh.mTriangles.Select(index => index + offset));
                 vertices.AddRange(instance.mesh.mVertices);

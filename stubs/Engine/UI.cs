@@ -11,7 +11,6 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public float scaleFactor { get; set; } = 1;
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -29,16 +28,7 @@ namespace UnityEngine.UI
     {
         private float mScaleFactor = 1;
 
-        public float scaleFactor
-        {
-            get { return mScaleFactor; }
-            set
-            {
-                mScaleFactor = Mathf.Max(0.01f, value);
-                Canvas canvas = GetComponent<Canvas>();
-                if (canvas != null) canvas.scaleFactor = mScaleFactor;
-            }
-        }
+        public float scaleFactor { get { return mScaleFactor; } set { mScaleFactor = Mathf.Max(0.01f, value); } }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -168,34 +158,28 @@ namespace UnityEngine.UI
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public float scrollSensitivity { get; set; } = 1;
-        public Vector2 velocity { get; set; }
 
-        // Moves content by delta along the allowed axes and returns the move made.
-        private Vector2 Move(Vector2 delta)
+        // Moves content by delta along the allowed axes.
+        private void Move(Vector2 delta)
         {
-            delta = new Vector2(horizontal ? delta.x : 0, vertical ? delta.y : 0);
-            if (content != null) content.anchoredPosition += delta;
-            return delta;
+            if (content != null) content.anchoredPosition += new Vector2(horizontal ? delta.x : 0, vertical ? delta.y : 0);
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left || !IsActive()) return;
-            velocity = Vector2.zero;
             mDragging = true;
         }
 
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (!mDragging || !IsActive()) return;
-            Vector2 moved = Move(eventData.delta);
-            if (Time.unscaledDeltaTime > 0) velocity = moved / Time.unscaledDeltaTime;
+            Move(eventData.delta);
         }
 
         public virtual void OnEndDrag(PointerEventData eventData)
         {
             mDragging = false;
-            velocity = Vector2.zero;
         }
 
         public virtual void OnScroll(PointerEventData data)
