@@ -128,8 +128,7 @@ public class BackgroundEffects : MonoBehaviour
 	public void StartEffectLoop ()
 	{
 		if (startRoutine == null && gameObject.activeInHierarchy) {
-			Coroutine routine = StartCoroutine (StartEffectLoopRoutine ());
-			if (!mStartPossible) startRoutine = routine;
+			startRoutine = StartCoroutine (StartEffectLoopRoutine ());
 		}
 	}
 

@@ -318,6 +318,7 @@ public class BrickManager : MonoBehaviour
     {
         mColorTutorialDone = PlayerPrefs.GetInt("colorTutorialDone", 0).ToBool();
         mPowerUpMenuMoveTutorialDone = PlayerPrefs.GetInt("powerUpMenuMoveTutorialDone", 0).ToBool();
+        mSlowDownTutorialDone = PlayerPrefs.GetInt("slowDownTutorialDone", 0).ToBool();
     }
 
     public void SetGameButtonToClickableState()

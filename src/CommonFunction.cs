@@ -147,12 +147,13 @@ public static class CommonFunction
     }
 
     /// <summary>
-    /// Truncates toward zero: 1.2399f cut after 2 digits is 1.23, -1.239f is -1.23.
+    /// Truncates the value as written toward zero: 1.2399f cut after 2 digits is 1.23, -1.239f is
+    /// -1.23, 0.53f stays 0.53.
     /// </summary>
     public static float CutAfter(this float value, int digits)
     {
-        float factor = (float)Math.Pow(10, digits);
-        return (float)Math.Truncate(value * factor) / factor;
+        decimal factor = (decimal)Math.Pow(10, digits);
+        return (float)(Math.Truncate((decimal)value * factor) / factor);
     }
 
     public static int ToInt(this bool value)
@@ -202,12 +203,8 @@ public static class CommonFunction
         return whole == 0 ? 0 : part / whole;
     }
 
-    /// <summary>
-    /// default(T) for a null or empty array.
-    /// </summary>
     public static T Random<T>(this T[] array)
     {
-        if (array == null || array.Length == 0) return default(T);
         return array[UnityEngine.Random.Range(0, array.Length)];
     }
 

@@ -98,7 +98,7 @@ public class InGameMusicController : MonoBehaviour
         }
         var newAudioPoolObject = GenerateNewAudioPoolObject();
         newAudioPoolObject.audioSource.clip = playAudioClip;
-        if (audioSetting == null || audioSetting.audioClip == null && randomStart)
+        if ((audioSetting == null || audioSetting.audioClip == null) && randomStart)
         {
             JumpToRandomStartPosition(newAudioPoolObject.audioSource, randomAudioSettings);
         }

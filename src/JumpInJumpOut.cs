@@ -110,12 +110,16 @@ public class JumpInJumpOut : MonoBehaviour
     public void Show(Action onFinished)
     {
         if (!gameObject.activeInHierarchy) return;
+        if (mState == State.Invisible && mCoroutine != null)
+        {
+            StopCoroutine(mCoroutine);
+        }
         mCoroutine = StartCoroutine(ShowRoutine(onFinished));
     }
 
     public void Hide(Action onFinished)
     {
-        if (canvasGroup.alpha == 0)
+        if (mState == State.Invisible)
         {
             if (onHideStarted != null)
             {

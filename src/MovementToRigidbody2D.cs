@@ -9,6 +9,10 @@ public class MovementToRigidbody2D : MonoBehaviour {
 
     private Vector2 lastPosition;
 
+    private void Start() {
+        this.lastPosition = this.transform.position;
+    }
+
     private void Update() {
         Debug.Log(this.transform.position.y);
         var currentPosition = new Vector2(this.transform.position.x, this.transform.position.y);

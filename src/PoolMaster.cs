@@ -17,7 +17,6 @@ public class PoolMaster : MonoBehaviour
         if (mItems.Count == 0)
         {
             GameObject copy = Instantiate(instancingObject, Vector3.zero, Quaternion.identity, transform);
-            copy.layer = gameObject.layer;
             mItems.Push(copy.GetComponent<PoolObject>());
         }
 

@@ -31,7 +31,15 @@ public static class Program
             }
             else if (command[0] == "share")
             {
-                scene.share.ShareImage(command.Length > 1 ? command[1] : "");
+                // As Unity does for a handler that throws: log the exception and go on.
+                try
+                {
+                    scene.share.ShareImage(command.Length > 1 ? command[1] : "");
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             else if (float.TryParse(command[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
             {

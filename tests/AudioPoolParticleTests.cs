@@ -125,6 +125,8 @@ public class AudioPoolParticleTests : WorldTest
         Assert.Equal((0f, false, false), (first.volume, first.isPlaying, first.gameObject.activeSelf));
         Assert.Equal(1f, second.volume);
         Assert.Equal(new[] { second }, AudioPool.Instance.ActiveObjects.Select(o => o.audioSource));
+        music.FadeChangeTrack(null, false);
+        Assert.Equal(0f, AudioPool.Instance.ActiveObjects.Last().audioSource.time);
 
         music.StopPlaying();
         Assert.False(second.isPlaying);

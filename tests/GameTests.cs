@@ -154,14 +154,14 @@ public class GameTests : WorldTest
     [Fact]
     public void G6_game_time_and_tutorial_flags_are_read_back_on_the_next_run()
     {
-        mScene.brickManager.ColorTutorialDone = true;
+        mScene.brickManager.ColorTutorialDone = mScene.brickManager.SlowDownTutorialDone = true;
         EngineHost.Run(2);
         mScene.game.SaveGameTime();
         float gameTime = mScene.game.GameTime;
         EngineHost.Reset(mFolder);
         mScene = GameScene.Load();
         Assert.Equal(gameTime, mScene.game.GameTime);
-        Assert.True(mScene.brickManager.ColorTutorialDone);
+        Assert.True(mScene.brickManager.ColorTutorialDone && mScene.brickManager.SlowDownTutorialDone);
         Assert.False(mScene.brickManager.PowerUpMenuMovementTutorialDone);
     }
 

@@ -105,9 +105,12 @@ public class InputMotionEffectTests : WorldTest
             a.actionRotationDuration = new RangeFloat(2, 2);
             a.ease = Ease.Linear;
         });
+        Vector2 other = Vector2.zero;
+        DOTween.To(() => other, v => other = v, Vector2.one, 1f).SetEase(Ease.Linear);
         rotator.Rotate(1f);
         EngineHost.Run(0.5f);
         Turned(rotator.transform, 0, 45, 0);
+        Assert.Equal(0.5f, other.x, 2);
         rotator.rotationOnBeat = new RangeFloat(-90, -90);
         rotator.Rotate();
         Turned(rotator.transform, 0, 90, 0);
@@ -161,11 +164,11 @@ public class InputMotionEffectTests : WorldTest
     public void M4_MovementToRigidbody2D_reports_the_velocity_of_its_movement_each_frame()
     {
         List<Vector2> velocities = new List<Vector2>();
-        MovementToRigidbody2D mover = Make<MovementToRigidbody2D>(m => m.onUpdateMovement.AddListener(velocities.Add));
+        MovementToRigidbody2D mover = Make<MovementToRigidbody2D>(m => { m.transform.position = new Vector3(5, 2, 3); m.onUpdateMovement.AddListener(velocities.Add); });
         EngineHost.Frame(0.5f);
-        mover.transform.position = new Vector3(1, 0.5f, 3);
+        mover.transform.position = new Vector3(6, 2.5f, 3);
         EngineHost.Frame(0.5f);
-        mover.transform.position = new Vector3(0, 1.5f, 3);
+        mover.transform.position = new Vector3(5, 3.5f, 3);
         EngineHost.Frame(0.25f);
         Assert.Equal(new[] { Vector2.zero, new Vector2(2, 1), new Vector2(-4, 4) }, velocities);
     }
@@ -186,6 +189,10 @@ public class InputMotionEffectTests : WorldTest
         filter.checkX = filter.checkY = false;
         filter.NewValues(new Vector2(9, 9));
         Assert.Equal(3, changes);
+        (filter.checkX, filter.xDigits) = (true, 2);
+        filter.NewValues(new Vector2(0.52f, 9));
+        filter.NewValues(new Vector2(0.53f, 9));
+        Assert.Equal(5, changes);
     }
 
     static BackgroundEffects Effects(out Camera camera, out CanvasGroup group, out RawImage mask)

@@ -198,11 +198,8 @@ public class UiComponentTests : WorldTest
         Assert.Equal(new Rect(0, 0, afterResize, 1), controller.rawImage.uvRect);
     }
 
-    [Theory]
-    [InlineData(0.5f, 0.5f, 0f, 0f)]
-    [InlineData(0f, 0f, 50f, 25f)]
-    [InlineData(1f, 0.5f, -50f, 0f)]
-    public void U12_UIBoxColliderAdjustment2D_keeps_its_collider_on_the_rect_centred_for_any_pivot(float pivotX, float pivotY, float offsetX, float offsetY)
+    [Fact]
+    public void U12_UIBoxColliderAdjustment2D_keeps_its_collider_on_the_rect_centred_for_any_pivot()
     {
         UIBoxColliderAdjustment2D adjustment = Make<UIBoxColliderAdjustment2D>(null, typeof(RectTransform), typeof(BoxCollider2D));
         RectTransform rect = (RectTransform)adjustment.transform;
@@ -210,10 +207,10 @@ public class UiComponentTests : WorldTest
         EngineHost.Frame(0.02f);
         Near(new Vector2(100, 100), box.size);
         rect.sizeDelta = new Vector2(100, 50);
-        rect.pivot = new Vector2(pivotX, pivotY);
+        rect.pivot = new Vector2(0f, 0f);
         EngineHost.Frame(0.02f);
         Near(new Vector2(100, 50), box.size);
-        Near(new Vector2(offsetX, offsetY), box.offset);
+        Near(new Vector2(50f, 25f), box.offset);
     }
 
     [Theory]

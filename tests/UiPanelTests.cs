@@ -95,7 +95,7 @@ public class UiPanelTests : WorldTest
     }
 
     [Fact]
-    public void U1_JumpInJumpOut_hide_when_hidden_only_reports_and_hide_while_showing_stops_the_show()
+    public void U1_JumpInJumpOut_hide_when_hidden_only_reports_and_show_and_hide_each_stop_the_other()
     {
         int hideStarted = 0, hidden = 0, shown = 0, done = 0;
         JumpInJumpOut jump = Jump(j =>
@@ -110,8 +110,22 @@ public class UiPanelTests : WorldTest
         jump.Show();
         EngineHost.Run(0.2f);
         jump.Hide(() => done++);
+        EngineHost.Run(0.1f);
+        jump.Hide(() => done++);
         EngineHost.Run(1f);
-        Assert.Equal((2, 1, 0, 2, 0f, JumpInJumpOut.State.Invisible), (hideStarted, hidden, shown, done, jump.canvasGroup.alpha, jump.VisibilityState));
+        Assert.Equal((3, 1, 0, 3, 0f, false, JumpInJumpOut.State.Invisible), (hideStarted, hidden, shown, done, jump.canvasGroup.alpha, jump.canvasGroup.blocksRaycasts, jump.VisibilityState));
+
+        jump.Show();
+        jump.Hide();
+        EngineHost.Run(1f);
+        Assert.Equal((2, 0f), (hidden, jump.canvasGroup.alpha));
+        jump.Show();
+        EngineHost.Run(0.6f);
+        jump.Hide();
+        EngineHost.Run(0.1f);
+        jump.Show();
+        EngineHost.Run(1f);
+        Assert.Equal((2, 1f, true, JumpInJumpOut.State.Visible), (hidden, jump.canvasGroup.alpha, jump.canvasGroup.blocksRaycasts, jump.VisibilityState));
     }
 
     [Fact]

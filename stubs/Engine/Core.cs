@@ -245,15 +245,13 @@ namespace UnityEngine
             Coroutine coroutine = new Coroutine(this, routine);
             EngineHost.kCoroutines.Add(coroutine);
             coroutine.Step();
-            return coroutine;
+            return coroutine.mDone ? null : coroutine;
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.mDone = true; }
     }
 
-    public enum Space { Self }
-
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform mParent;
         internal readonly List<Transform> mChildren = new List<Transform>();
@@ -304,8 +302,6 @@ namespace UnityEngine
 
         public Transform parent { get { return mParent; } set { SetParent(value); } }
 
-        public IEnumerator GetEnumerator() { return mChildren.ToList().GetEnumerator(); }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 inParent = mLocalPosition + mLocalRotation * Vector3.Scale(mLocalScale, point);
@@ -341,10 +337,10 @@ namespace UnityEngine
             if (wasActive != gameObject.activeInHierarchy) gameObject.ActiveChanged(!wasActive);
         }
 
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+        // Turns about axis in local space.
+        public void Rotate(Vector3 axis, float angle)
         {
-            if (relativeTo == Space.Self) mLocalRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+            mLocalRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis);
         }
     }
 
@@ -790,7 +786,6 @@ namespace UnityEngine
             GameObject copy = new GameObject(source.name, source.transform is RectTransform);
             copy.mActiveSelf = source.mActiveSelf;
             copy.tag = source.tag;
-            copy.layer = source.layer;
             copy.transform.CopyLocal(source.transform);
             map[source] = copy;
             map[source.transform] = copy.transform;

@@ -202,18 +202,14 @@ namespace UnityEngine
     {
         private Dictionary<string, Texture> mTextures = new Dictionary<string, Texture>();
 
-        public Material(Shader shader) { this.shader = shader; }
+        // Nothing is drawn, so the shader is not kept.
+        public Material(Shader shader) { }
 
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
-            color = source.color;
             mTextures = new Dictionary<string, Texture>(source.mTextures);
         }
-
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
 
         public Texture GetTexture(string name) { return mTextures.TryGetValue(name, out Texture texture) ? texture : null; }
 

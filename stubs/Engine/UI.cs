@@ -1,5 +1,5 @@
 // Stand-in for the Unity UI: canvases and canvas groups, graphics that keep their colour, text and
-// texture (nothing is drawn), buttons and toggles reacting to clicks, and a scroll rect that moves its
+// texture (nothing is drawn), buttons reacting to clicks, and a scroll rect that moves its
 // content by the drag delta (no inertia, no elasticity).
 using System;
 using System.Collections;
@@ -16,7 +16,6 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1;
-        public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
     }
 }
@@ -89,22 +88,9 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
 
-        // Interactable unless switched off here or by an enabled canvas group above.
-        public virtual bool IsInteractable()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
-                {
-                    if (group.enabled && !group.interactable) return false;
-                }
-            }
-            return interactable;
-        }
-
         protected bool Clickable(PointerEventData eventData)
         {
-            return eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable();
+            return eventData.button == PointerEventData.InputButton.Left && IsActive() && interactable;
         }
     }
 
@@ -123,30 +109,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool> { }
-
-        private bool mIsOn = true;
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public bool isOn
-        {
-            get { return mIsOn; }
-            set
-            {
-                if (mIsOn == value) return;
-                mIsOn = value;
-                onValueChanged.Invoke(value);
-            }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (Clickable(eventData)) isOn = !isOn;
-        }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -155,14 +119,10 @@ namespace UnityEngine.UI
         private bool mDragging;
 
         public RectTransform content { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public float scrollSensitivity { get; set; } = 1;
 
-        // Moves content by delta along the allowed axes.
         private void Move(Vector2 delta)
         {
-            if (content != null) content.anchoredPosition += new Vector2(horizontal ? delta.x : 0, vertical ? delta.y : 0);
+            if (content != null) content.anchoredPosition += delta;
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
@@ -184,7 +144,7 @@ namespace UnityEngine.UI
 
         public virtual void OnScroll(PointerEventData data)
         {
-            if (IsActive()) Move(new Vector2(data.scrollDelta.x, -data.scrollDelta.y) * scrollSensitivity);
+            if (IsActive()) Move(new Vector2(data.scrollDelta.x, -data.scrollDelta.y));
         }
     }
 }

@@ -161,6 +161,7 @@ namespace DG.Tweening
         internal static int KillTarget(object target, bool complete)
         {
             int n = 0;
+            if (target == null) return n;
             foreach (Tween t in kTweens.ToArray())
             {
                 if (t.mActive && (t == target || (object)t.mTarget == target))
