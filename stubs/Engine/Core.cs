@@ -123,7 +123,7 @@ namespace UnityEngine
                 else
                 {
                     if (behaviour.mAwake && behaviour.enabled) EngineHost.Send(behaviour, "OnDisable");
-                    EngineHost.StopCoroutines(behaviour, null);
+                    EngineHost.StopCoroutines(behaviour);
                 }
             }
             foreach (Transform child in mTransform.mChildren.ToArray())
@@ -429,7 +429,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour mOwner;
-        internal readonly IEnumerator mRoutine;
         internal bool mDone;
         private readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
         private object mWait;
@@ -439,7 +438,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             mOwner = owner;
-            mRoutine = routine;
             mStack.Push(routine);
         }
 
@@ -936,11 +934,11 @@ namespace UnityEngine
             kCoroutines.RemoveAll(c => c.mDone);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine coroutine in kCoroutines)
             {
-                if (coroutine.mOwner == (object)owner && (routine == null || coroutine.mRoutine == routine)) coroutine.mDone = true;
+                if (coroutine.mOwner == (object)owner) coroutine.mDone = true;
             }
         }
 
@@ -982,7 +980,7 @@ namespace UnityEngine
                 if (component is MonoBehaviour behaviour)
                 {
                     if (behaviour.mAwake && behaviour.enabled && component.gameObject.activeInHierarchy) Send(behaviour, "OnDisable");
-                    StopCoroutines(behaviour, null);
+                    StopCoroutines(behaviour);
                     if (behaviour.mAwake) Send(behaviour, "OnDestroy");
                 }
                 if (!(component is Transform)) component.gameObject.mComponents.Remove(component);
