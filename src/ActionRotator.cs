@@ -33,7 +33,7 @@ public class ActionRotator : MonoBehaviour
     {
         if (!smoothTransition && constantRotation)
         {
-            transform.Rotate(constantRotationAxis, reactOnBeats ? actualRotationSpeed : constantRotationSpeed * Time.deltaTime);
+            transform.Rotate(constantRotationAxis, (reactOnBeats ? actualRotationSpeed : constantRotationSpeed) * Time.deltaTime);
         }
     }
 

@@ -20,6 +20,9 @@ public static class AnimationExtension2D {
         
         public float PercentFromValue ( StartEnd2D range, Vector2 value)
 		{
+			if (range.start.x > range.end.x || range.start.x == range.end.x && range.start.y > range.end.y) {
+				return 1 - PercentFromValue (new StartEnd2D (range.end, range.start), value);
+			}
 			if (value.x < range.start.x || value.y < range.start.y) {
 				return 0;
 			}

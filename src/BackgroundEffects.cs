@@ -61,7 +61,7 @@ public class BackgroundEffects : MonoBehaviour
 	public bool cameraColorize = false;
 	public Color cameraDefaultColor = Color.white;
 	public float cameraAlphaChangePropability = 0.5f;
-	public RangeFloat cameraAlphaRange = new RangeFloat(-180f, 180f);
+	public RangeFloat cameraAlphaRange = new RangeFloat(0f, 1f);
 	public float cameraColorChangePropability = 0.5f;
 	public RangeFloat cameraColorChangeDurationRange = new RangeFloat(1f, 2f);
 	public RangeFloat cameraColorChangePauseRange = new RangeFloat(0f, 15f);
@@ -481,6 +481,8 @@ public class BackgroundEffects : MonoBehaviour
 			});
 			yield return imageUVScaleTweener.WaitForCompletion ();
 		}
+		rawImage.uvRect = rawImage.uvRect.SetSize (scale);
+		effectMaskRawImage.uvRect = rawImage.uvRect;
 		yield return new WaitForSeconds (imageUVScalePauseRange.Random ());
 
 		imageUVScaleCoroutine = StartCoroutine (ImageUVScaleRoutine ());

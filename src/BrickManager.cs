@@ -338,7 +338,7 @@ public class BrickManager : MonoBehaviour
             else
                 bricks[i].SpriteRenderer.color = GetColorByBrickNumber(i);
 
-            if(mBrickToBrokeBrickConnection.ContainsKey(bricks[i]))
+            if(mBrickToBrokeBrickConnection.ContainsKey(bricks[i]) && mBrickToBrokeBrickConnection[bricks[i]] != null)
                 mBrickToBrokeBrickConnection[bricks[i]].SpriteRenderer.color = bricks[i].SpriteRenderer.color;
         }
     }
@@ -697,7 +697,7 @@ public class BrickManager : MonoBehaviour
                     rigidBody.gravityScale = gravityScale;
 
                     if(showDieAnimation)
-                        brokeUpBrick.transform.DOScale(0, resizeDuration).OnComplete(()=> { Destroy(brokeUpBrick); });
+                        brokeUpBrick.transform.DOScale(0, resizeDuration).OnComplete(()=> { Destroy(brokeUpBrick.gameObject); });
                 }
                 else
                 {
@@ -822,7 +822,6 @@ public class BrickManager : MonoBehaviour
         if (mSavedStateAtScore == 0)
         {
             PopWaitingCoins();
-            CreateNextBrick();
         }
 
         if (mSavedStateAtScore == 0)
@@ -879,6 +878,7 @@ public class BrickManager : MonoBehaviour
         for (int i = brokeBricks.Count - 1; i >= 0; i--)
         {
             brokeBricks[i].Dissolve();
+            brokeBricks.RemoveAt(i);
             yield return new WaitForSeconds(timeStep);
         }
         while (brokeBricks.Count > 0)

@@ -123,6 +123,7 @@ public class ButtonScaler : MonoBehaviour
 		}
 
 		if (waitForCompletion && mTweener != null && mTweener.IsPlaying()) {
+			mTweener.onComplete += Up;
 			return;
 		}
 

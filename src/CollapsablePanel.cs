@@ -109,6 +109,11 @@ public class CollapsablePanel : MonoBehaviour
 
 	public void Expand(System.Action onFinished = null)
 	{
+		if (mCoroutine != null)
+		{
+			StopCoroutine(mCoroutine);
+		}
+
 		mCoroutine = StartCoroutine(ExpandRoutine(onFinished));
 	}
 

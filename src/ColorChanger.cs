@@ -54,6 +54,6 @@ public class ColorChanger : MonoBehaviour
 			true);
 
 		yield return new WaitForSeconds(duration);
-		yield return ColorChangeLoop();
+		StartCoroutine(ColorChangeLoop());
 	}
 }

@@ -23,9 +23,12 @@ public static class Android
 			AndroidJavaObject context = activity.Call<AndroidJavaObject>("getApplicationContext");
 			AndroidJavaClass toast = new AndroidJavaClass("android.widget.Toast");
 			AndroidJavaObject javaString = new AndroidJavaObject("java.lang.String", text);
-			AndroidJavaObject toastObject = toast.CallStatic<AndroidJavaObject>("makeText", context, javaString, toast.GetStatic<int>("LENGTH_SHORT"));
-			
-			toastObject.Call("show");
+			activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
+			{
+				AndroidJavaObject toastObject = toast.CallStatic<AndroidJavaObject>("makeText", context, javaString, toast.GetStatic<int>("LENGTH_SHORT"));
+				
+				toastObject.Call("show");
+			}));
 		}
 	}
 }

@@ -146,7 +146,7 @@ public class RangeInt {
 	}
 	
 	public int Random() {
-		return UnityEngine.Random.Range(min, max);
+		return UnityEngine.Random.Range(min, max + 1);
 	}
 	
 	/// <summary>

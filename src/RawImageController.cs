@@ -22,6 +22,7 @@ public class RawImageController : MonoBehaviour {
     }
     
     private void LateUpdate() {
+        if (rawImage.texture == null) return;
         if (!this.refreshedOnEnbale) {
             this.Refresh();
             this.refreshedOnEnbale = true;

@@ -23,7 +23,7 @@ public class Screenshoter : MonoBehaviour {
         if (Input.GetKeyDown(screenshotKey)) {
             string path = Application.dataPath + "/../Screenshots/Screenshot_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".png";
             new FileInfo(path).Directory.Create();
-            Screenshoter.SaveScreenshotToFile(path);
+            Destroy(Screenshoter.SaveScreenshotToFile(path));
         }
         if (Input.GetKeyDown(actionKey)) {
             this.action.Invoke();

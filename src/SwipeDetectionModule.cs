@@ -317,9 +317,9 @@ public class SwipeDetectionModule : MonoBehaviour {
             // get swipe end time
             swipeEndTime = Time.time;
 
-            // This is the swipe vector times the elapsed seconds; for example, (200, 0) over 0.5 s
-            // gives (100, 0).
-            swipeVelocity = currentSwipe * (swipeEndTime - swipeStartTime);
+            // This is the swipe vector divided by the elapsed seconds; for example, (200, 0) over 0.5 s
+            // gives (400, 0).
+            swipeVelocity = currentSwipe / (swipeEndTime - swipeStartTime);
             Debug.Log( swipeVelocity );
 
             // call once

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -74,6 +75,7 @@ public class GameTests : WorldTest
         Assert.True(mScene.brokeLineEffectPool.GetComponentsInChildren<ParticleSystem>().Sum(p => p.emittedCount) > 0);
         EngineHost.Run(1.1f);
         Assert.Equal(Vector3.zero, cut.transform.localScale);
+        Assert.True(cut.gameObject == null, "the shrunk piece is gone");
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -127,6 +129,7 @@ public class GameTests : WorldTest
     [Fact]
     public void G4_a_tap_while_the_tower_comes_down_starts_the_next_round_at_once()
     {
+        int standing = mScene.StandingBricks().Length;
         mScene.brickManager.removeTime = 60;
         TapAtOffset(0.5f, 1);
         Miss();
@@ -135,6 +138,16 @@ public class GameTests : WorldTest
         mScene.Tap();
         Assert.Equal("0", mScene.scoreText.text);
         Assert.True(Mathf.Abs(Top.transform.position.x) > 5, "a new brick flies in");
+        Assert.Equal(standing, mScene.StandingBricks().Length);
+    }
+
+    [Fact]
+    public void G3_a_lost_round_dissolves_and_forgets_the_cut_pieces()
+    {
+        TapAtOffset(0.5f, 1);
+        Miss();
+        EngineHost.Run(4);
+        Assert.Empty((System.Collections.IList)typeof(BrickManager).GetField("brokeBricks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mScene.brickManager));
     }
 
     [Fact]

@@ -130,13 +130,13 @@ public class InputMotionEffectTests : WorldTest
         instant.Rotate();
         Turned(instant.transform, 0, 90, 0);
 
-        ActionRotator onBeat = Make<ActionRotator>(a => { a.smoothTransition = false; a.constantRotation = true; });
+        ActionRotator onBeat = Make<ActionRotator>(a => { a.smoothTransition = false; a.constantRotation = true; a.rotationSpeed = new RangeFloat(60, 60); });
         ActionRotator own = Make<ActionRotator>(a => { a.smoothTransition = false; a.constantRotation = true; a.reactOnBeats = false; a.rotationSpeed = new RangeFloat(30, 30); });
         EngineHost.Run(0.5f);
         Turned(onBeat.transform, 0, 0, 0);
         onBeat.Rotate();
         EngineHost.Run(0.5f);
-        Assert.True(Quaternion.Angle(Quaternion.identity, onBeat.transform.rotation) > 1f);
+        Assert.Equal(30f, Quaternion.Angle(Quaternion.identity, onBeat.transform.rotation), 1);
         Assert.True(Vector3.Angle(Vector3.forward, onBeat.transform.forward) < 0.01f);
         Assert.Equal(30f, Quaternion.Angle(Quaternion.identity, own.transform.rotation), 1);
         Assert.True(Vector3.Angle(Vector3.forward, own.transform.forward) < 0.01f);

@@ -62,7 +62,7 @@ public class LibraryTests : WorldTest
     [Fact]
     public void L1_Range_randoms_stay_in_bounds_and_round_to_step()
     {
-        Assert.Equal(new[] { 2, 3, 4 }, Draws(() => new RangeInt(2, 5).Random()));
+        Assert.Equal(new[] { 2, 3, 4, 5 }, Draws(() => new RangeInt(2, 5).Random()));
         RangeFloat pitch = new RangeFloat(0.75f, 1.25f);
         for (int i = 0; i < 200; i++)
         {

@@ -48,17 +48,19 @@ public class UiComponentTests : WorldTest
     }
 
     [Theory]
-    [InlineData(true, 0.9f)]
-    [InlineData(false, 1f)]
-    public void U6_ButtonScaler_ignores_a_release_during_the_press_tween_only_when_waiting_for_completion(bool wait, float endScale)
+    [InlineData(true)]
+    [InlineData(false)]
+    public void U6_ButtonScaler_scales_back_after_a_quick_release_once_the_press_tween_ends_when_waiting_for_completion(bool wait)
     {
         Button button = new GameObject("Button", typeof(RectTransform), typeof(Button)).GetComponent<Button>();
         ButtonScaler scaler = MakeScaler(button, s => s.waitForCompletion = wait);
         Send(button, ExecuteEvents.pointerDownHandler);
         EngineHost.Run(0.1f);
         Send(button, ExecuteEvents.pointerUpHandler);
-        EngineHost.Run(1f);
-        Near(new Vector3(endScale, endScale, 1), scaler.transform.localScale);
+        EngineHost.Run(0.35f);
+        Assert.Equal(wait, scaler.transform.localScale.x < 0.91f);
+        EngineHost.Run(0.6f);
+        Near(Vector3.one, scaler.transform.localScale);
     }
 
     [Fact]
@@ -182,15 +184,17 @@ public class UiComponentTests : WorldTest
     [InlineData(true, false, 0.5f, 0.5f)]
     [InlineData(true, true, 0.5f, 1f)]
     [InlineData(false, false, 1f, 1f)]
-    public void U11_RawImageController_fits_the_uv_width_to_the_rect_aspect(bool onEnable, bool realtime, float first, float afterResize)
+    public void U11_RawImageController_fits_the_uv_width_to_the_rect_aspect_once_it_has_a_texture(bool onEnable, bool realtime, float first, float afterResize)
     {
         RawImageController controller = Make<RawImageController>(c =>
         {
             c.RefreshOnEnabled = onEnable;
             c.UpdateInRealtime = realtime;
-            c.GetComponent<RawImage>().texture = new Texture2D(200, 100);
         }, typeof(RawImage));
         RectTransform rect = (RectTransform)controller.transform;
+        EngineHost.Frame(0.02f);
+        Assert.Empty(EngineHost.Errors);
+        controller.rawImage.texture = new Texture2D(200, 100);
         EngineHost.Frame(0.02f);
         Assert.Equal(new Rect(0, 0, first, 1), controller.rawImage.uvRect);
         rect.sizeDelta = new Vector2(200, 100);

@@ -47,8 +47,11 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine
 {
+    public delegate void AndroidJavaRunnable();
+
     // A Java object by class name and constructor arguments; every call that hands back an object hands
     // back a new stand-in made from the call's arguments, so the Toast from makeText keeps its text.
+    // runOnUiThread runs its runnable at once.
     public class AndroidJavaObject
     {
         private readonly string mClassName;
@@ -72,6 +75,7 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args)
         {
+            if (methodName == "runOnUiThread") ((AndroidJavaRunnable)args[0])();
             if (methodName != "show" || mClassName != "android.widget.Toast") return;
             foreach (object arg in mArgs)
             {

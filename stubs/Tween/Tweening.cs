@@ -33,7 +33,7 @@ namespace DG.Tweening
         internal bool mUnscaled;
         internal bool mActive = true;
         internal Ease mEase;
-        internal TweenCallback mOnComplete;
+        public TweenCallback onComplete;
         internal TweenCallback mOnUpdate;
 
         internal Tween()
@@ -67,9 +67,9 @@ namespace DG.Tweening
             if (p >= 1f && mActive)
             {
                 mActive = false;
-                if (mOnComplete != null)
+                if (onComplete != null)
                 {
-                    mOnComplete();
+                    onComplete();
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace DG.Tweening
         {
             if (t != null)
             {
-                t.mOnComplete = action;
+                t.onComplete = action;
             }
             return t;
         }
