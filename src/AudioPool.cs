@@ -55,7 +55,7 @@ public class AudioPool : MonoBehaviour
         foreach (AudioPoolObject go in GetComponentsInChildren<AudioPoolObject>(true))
         {
             go.pool = this;
-            items.Push(go);
+            if (!go.gameObject.activeInHierarchy) items.Push(go);
         }
 
         foreach (AudioPoolObject item in GetComponentsInChildren<AudioPoolObject>())
@@ -150,9 +150,11 @@ public class AudioPool : MonoBehaviour
 
     public void CreateInstances(int instanceCount)
     {
-        for (int i = 1; i < instanceCount; i++)
+        for (int i = 0; i < instanceCount; i++)
         {
             AudioPoolObject instance = (AudioPoolObject)(Instantiate(prefab, Vector3.zero, Quaternion.identity, transform));
+            instance.pool = this;
+            items.Push(instance);
             instance.gameObject.SetActive(false);
         }
     }

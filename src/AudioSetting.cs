@@ -30,7 +30,7 @@ public class AudioSetting
     {
         if (usePositionDistance && positionDistance > 0)
         {
-            var possiblePositions = (int) (audioClip.length / positionDistance) + 1;
+            var possiblePositions = Mathf.CeilToInt(audioClip.length / positionDistance);
             return positionDistance * UnityEngine.Random.Range(0, possiblePositions);
         }
 

@@ -98,9 +98,9 @@ public class InGameMusicController : MonoBehaviour
         }
         var newAudioPoolObject = GenerateNewAudioPoolObject();
         newAudioPoolObject.audioSource.clip = playAudioClip;
-        if ((audioSetting == null || audioSetting.audioClip == null) && randomStart)
+        if (randomStart)
         {
-            JumpToRandomStartPosition(newAudioPoolObject.audioSource, randomAudioSettings);
+            JumpToRandomStartPosition(newAudioPoolObject.audioSource, audioSetting != null && audioSetting.audioClip != null ? audioSetting : randomAudioSettings);
         }
         else
         {

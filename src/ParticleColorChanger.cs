@@ -24,7 +24,7 @@ public class ParticleColorChanger : MonoBehaviour {
     public IEnumerator ColorChangerRoutine() {
         ChangeColor();
         yield return new WaitForSeconds(changeColorTimeIntervalRange.Random());
-        yield return this.ColorChangerRoutine();
+        StartCoroutine(this.ColorChangerRoutine());
     }
 
     public void ChangeColor() {

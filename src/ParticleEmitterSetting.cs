@@ -24,6 +24,8 @@ public class ParticleEmitterSetting : MonoBehaviour {
             Awake();
             var finalColor = this.targetParticleSystem.main.startColor;
             finalColor.color = value;
+            var main = this.targetParticleSystem.main;
+            main.startColor = finalColor;
         }
     }
 
@@ -34,7 +36,9 @@ public class ParticleEmitterSetting : MonoBehaviour {
     }
 
     public void Stop() {
-        StopCoroutine(this.mCoroutine);
+        if (this.mCoroutine != null) {
+            StopCoroutine(this.mCoroutine);
+        }
     }
 
     void OnEnable() {
@@ -68,11 +72,11 @@ public class ParticleEmitterSetting : MonoBehaviour {
     }
 
     public IEnumerator BurstRoutine(Color startColor, Color[] colors = null) {
-        yield return this.BurstRoutine(this.emitVolume.Random(), startColor);
+        yield return this.BurstRoutine(this.emitVolume.Random(), startColor, colors);
 
         if (this.burstLoop) {
             yield return new WaitForSeconds(this.burstLoopPause.Random());
-            yield return this.BurstRoutine(startColor, colors);
+            this.mCoroutine = StartCoroutine(this.BurstRoutine(startColor, colors));
         }
     }
 
@@ -91,6 +95,7 @@ public class ParticleEmitterSetting : MonoBehaviour {
         if (this.generateRandomColor) {
             startColor = CommonFunction.RandomStrongColor();
         }
+        main.startColor = startColor;
 
         for (int i = 0; i < burst; i++) {
             if (i == burstMinusOne) {
@@ -115,7 +120,7 @@ public class ParticleEmitterSetting : MonoBehaviour {
                     startColor = CommonFunction.RandomStrongColor();
                 }
             }
-            maxWaitTime += this.targetParticleSystem.main.startLifetime.constantMax;
+            maxWaitTime = Mathf.Max(maxWaitTime, this.targetParticleSystem.main.startLifetime.constantMax);
         }
         yield return new WaitForSeconds(maxWaitTime);
         this.onParticlesDied.Invoke();

@@ -19,6 +19,7 @@ public class ParticleEmitterSettingsGroup : MonoBehaviour {
     }
 
     public void Burst() {
+        this.finishedParticleSystems = 0;
         Color[] colors = null;
         if (this.changeColorAfterEveryBurst) {
             colors = new Color[this.maxGeneratedBurstColors];

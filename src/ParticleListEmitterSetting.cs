@@ -23,6 +23,8 @@ public class ParticleListEmitterSetting : MonoBehaviour {
             for (int i = 0; i < this.targetParticleSystems.Length; i++) {
                 var finalColor = this.targetParticleSystems[i].main.startColor;
                 finalColor.color = value;
+                var main = this.targetParticleSystems[i].main;
+                main.startColor = finalColor;
             }
         }
     }
@@ -34,7 +36,7 @@ public class ParticleListEmitterSetting : MonoBehaviour {
     }
 
     public void Stop() {
-        StopCoroutine(this.mCoroutine);
+        StopAllCoroutines();
     }
 
     void OnEnable() {
@@ -77,7 +79,7 @@ public class ParticleListEmitterSetting : MonoBehaviour {
 
         if (this.burstLoop) {
             yield return new WaitForSeconds(this.burstLoopPause.Random());
-            yield return this.BurstRoutine(index);
+            StartCoroutine(this.BurstRoutine(index));
         }
     }
 

@@ -68,6 +68,6 @@ public class ParticleMultiTextureSetter : MonoBehaviour {
             this.particleSystems[Random.Range(0, this.textures.Count)].Emit(this.particleEmitRange.Random());
         }
         yield return new WaitForSeconds(this.interval);
-        yield return this.EmitRoutine();
+        this.mEmitCoroutine = StartCoroutine(this.EmitRoutine());
     }
 }

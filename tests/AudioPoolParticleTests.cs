@@ -18,10 +18,10 @@ public class AudioPoolParticleTests : WorldTest
         return component;
     }
 
-    static AudioPool MakeAudioPool(int preload = 0)
+    static AudioPool MakeAudioPool(int preload = 0, AudioPoolObject playing = null)
     {
         AudioPoolObject prefab = Prefab<AudioPoolObject>(o => o.audioSource = o.GetComponent<AudioSource>(), typeof(AudioSource));
-        return Make<AudioPool>(p => { p.prefab = prefab; p.preloadingInstanceCount = preload; });
+        return Make<AudioPool>(p => { p.prefab = prefab; p.preloadingInstanceCount = preload; playing?.transform.SetParent(p.transform); });
     }
 
     static PoolMaster Pool(Action<PoolObject> setup, params Type[] components)
@@ -66,12 +66,14 @@ public class AudioPoolParticleTests : WorldTest
     }
 
     [Fact]
-    public void A1_an_empty_pool_grows_and_a_returned_object_gets_the_prefabs_settings_back()
+    public void A1_an_empty_pool_grows_past_its_playing_child_and_a_returned_object_gets_the_prefabs_settings_back()
     {
-        AudioPool pool = MakeAudioPool();
+        AudioPoolObject playing = new GameObject("playing", typeof(AudioSource)).AddComponent<AudioPoolObject>();
+        AudioPool pool = MakeAudioPool(0, playing);
         AudioPoolObject music = pool.Pop(true), other = pool.Pop(false);
         Assert.NotSame(music, other);
-        Assert.Equal((2, 0, false), (pool.CountAll, pool.CountInactive, other.gameObject.activeSelf));
+        Assert.NotSame(playing, music);
+        Assert.Equal((3, 0, false), (pool.CountAll, pool.CountInactive, other.gameObject.activeSelf));
         music.popWhenFinished = false;
         music.audioSource.loop = true;
         music.Play(Clip(0.2f));
@@ -141,7 +143,7 @@ public class AudioPoolParticleTests : WorldTest
         AudioSource first = AudioPool.Instance.ActiveObjects.Single().audioSource;
         Assert.Contains(first.time, new[] { 2f, 5f });
 
-        music.FadeChangeTrack(music.audioSettings[0]);
+        music.FadeChangeTrack(music.audioSettings[0], false);
         AudioSource second = AudioPool.Instance.ActiveObjects.Last().audioSource;
         Assert.Equal((music.audioSettings[0].audioClip, 0f, 0f), (second.clip, second.time, second.volume));
         EngineHost.Run(0.5f);
@@ -243,6 +245,7 @@ public class AudioPoolParticleTests : WorldTest
             g.particleEmitterSettingArray = new[] { a, b };
             g.changeColorAfterEveryBurst = true;
             g.maxGeneratedBurstColors = 1;
+            g.startColor = Color.red;
         });
         List<Color> colours = new List<Color>();
         a.onBurstIteration.AddListener(() => colours.Add(a.targetParticleSystem.main.startColor.color));
@@ -256,6 +259,12 @@ public class AudioPoolParticleTests : WorldTest
         Assert.Equal(3, colours.Count);
         Assert.Equal(colours[1], colours[2]);
         Assert.NotEqual(colours[0], colours[1]);
+        Assert.Equal(Color.red, b.targetParticleSystem.main.startColor.color);
+        group.Burst();
+        EngineHost.Run(0.7f);
+        Assert.Equal(1, finished);
+        EngineHost.Run(0.2f);
+        Assert.Equal(2, finished);
     }
 
     [Fact]

@@ -249,6 +249,8 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.mDone = true; }
+
+        public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
     }
 
     public class Transform : Component
