@@ -95,18 +95,13 @@ public class ParticleEmitterSetting : MonoBehaviour {
         if (this.generateRandomColor) {
             startColor = CommonFunction.RandomStrongColor();
         }
-        main.startColor = startColor;
 
         for (int i = 0; i < burst; i++) {
             if (i == burstMinusOne) {
-                if (this.generateRandomColor) {
-                    main.startColor = startColor;
-                }
+                main.startColor = startColor;
                 this.targetParticleSystem.Emit(particles - particlesEmitted);
             } else {
-                if (this.generateRandomColor) {
-                    main.startColor = startColor;
-                }
+                main.startColor = startColor;
                 this.targetParticleSystem.Emit(particlesPerBurst);
             }
             this.onBurstIteration.Invoke();

@@ -14,8 +14,6 @@ public class ParticleListEmitterSetting : MonoBehaviour {
     public RangeInt emitVolume = new RangeInt(50, 500);
     public UnityEvent onParticlesDied;
 
-    Coroutine mCoroutine;
-
     Color Color {
         get { return this.targetParticleSystems.Length > 0 ? this.targetParticleSystems[0].main.startColor.color : Color.black; }
         set {
@@ -42,7 +40,7 @@ public class ParticleListEmitterSetting : MonoBehaviour {
     void OnEnable() {
         if (this.burstOnEnable) {
             for (int i = 0; i < this.targetParticleSystems.Length; i++) {
-                this.mCoroutine = StartCoroutine(this.BurstRoutine(i));
+                StartCoroutine(this.BurstRoutine(i));
             }
         }
     }
@@ -63,13 +61,13 @@ public class ParticleListEmitterSetting : MonoBehaviour {
 
     public void Burst(RangeInt particleCountRange) {
         for(int i = 0; i < this.targetParticleSystems.Length; i++) {
-            this.mCoroutine = StartCoroutine(this.BurstRoutine(particleCountRange.Random(), i));
+            StartCoroutine(this.BurstRoutine(particleCountRange.Random(), i));
         }
     }
 
     public IEnumerator BurstRoutine(float particleCountInPercent) {
         for (int i = 0; i < this.targetParticleSystems.Length; i++) {
-            this.mCoroutine = StartCoroutine(this.BurstRoutine(this.emitVolume.ValueFromPercent(particleCountInPercent), i));
+            StartCoroutine(this.BurstRoutine(this.emitVolume.ValueFromPercent(particleCountInPercent), i));
         }
         yield break;
     }
