@@ -163,7 +163,7 @@ public class BrickManager : MonoBehaviour
     Coroutine mColorTutorialRoutine;
     bool mColorTutorialDone;
     bool mSlowDownTutorialDone;
-    bool mCompressTutorialDown;
+    bool mCompressTutorialDone;
     bool mSaveStateTutorialDone;
     bool mExtendTutorialDone;
     Coroutine mTutorialRoutine;
@@ -673,18 +673,18 @@ public class BrickManager : MonoBehaviour
 
                     brokeUpBrick.transform.SetParent(parentOfBricks.transform);
 
-                    float tempDif = dif / 2;
-                    ActualBrick.transform.localPosition -= new Vector3(tempDif, 0);
+                    float halfDif = dif / 2;
+                    ActualBrick.transform.localPosition -= new Vector3(halfDif, 0);
 
                     if (dif < 0)
                     {
                         ActualBrick.transform.localScale = new Vector3(LastBrick.transform.localScale.x + dif, ActualBrick.transform.localScale.y, ActualBrick.transform.localScale.z);
-                        brokeUpBrick.transform.localPosition = new Vector3(ActualBrick.transform.localPosition.x - ActualBrick.transform.localScale.x / 2 + tempDif, ActualBrick.transform.localPosition.y, ActualBrick.transform.localPosition.z);
+                        brokeUpBrick.transform.localPosition = new Vector3(ActualBrick.transform.localPosition.x - ActualBrick.transform.localScale.x / 2 + halfDif, ActualBrick.transform.localPosition.y, ActualBrick.transform.localPosition.z);
                     }
                     else
                     {
                         ActualBrick.transform.localScale = new Vector3(LastBrick.transform.localScale.x - dif, ActualBrick.transform.localScale.y, ActualBrick.transform.localScale.z);
-                        brokeUpBrick.transform.localPosition = new Vector3(ActualBrick.transform.localPosition.x + ActualBrick.transform.localScale.x / 2 + tempDif, ActualBrick.transform.localPosition.y, ActualBrick.transform.localPosition.z);
+                        brokeUpBrick.transform.localPosition = new Vector3(ActualBrick.transform.localPosition.x + ActualBrick.transform.localScale.x / 2 + halfDif, ActualBrick.transform.localPosition.y, ActualBrick.transform.localPosition.z);
                     }
 
                     brokeUpBrick.transform.localScale = new Vector3(Mathf.Abs(dif), ActualBrick.transform.localScale.y, ActualBrick.transform.localScale.z);

@@ -8,7 +8,7 @@ public class RawImageController : MonoBehaviour {
     public bool UpdateInRealtime;
 
     private RectTransform rectTransform;
-    private bool refreshedOnEnbale = true;
+    private bool refreshedOnEnable = true;
 
     private void Awake() {
         if (this.rawImage == null) {
@@ -18,14 +18,14 @@ public class RawImageController : MonoBehaviour {
     }
 
     void OnEnable() {
-        this.refreshedOnEnbale = !RefreshOnEnabled;
+        this.refreshedOnEnable = !RefreshOnEnabled;
     }
     
     private void LateUpdate() {
         if (rawImage.texture == null) return;
-        if (!this.refreshedOnEnbale) {
+        if (!this.refreshedOnEnable) {
             this.Refresh();
-            this.refreshedOnEnbale = true;
+            this.refreshedOnEnable = true;
         }
         if (UpdateInRealtime) {
             this.Refresh();
@@ -33,10 +33,10 @@ public class RawImageController : MonoBehaviour {
     }
 
     public void Refresh() {
-        float width = (float)rawImage.texture.width / (float)rawImage.texture.height;
-        float heightUV = rawImage.uvRect.size.y / width;
-        Rect wtf = rawImage.uvRect;
-        wtf.size = new Vector2(rectTransform.rect.width / rectTransform.rect.height * heightUV, wtf.height);
-        rawImage.uvRect = wtf;
+        float aspectRatio = (float)rawImage.texture.width / rawImage.texture.height;
+        float heightUV = rawImage.uvRect.size.y / aspectRatio;
+        Rect uvRect = rawImage.uvRect;
+        uvRect.size = new Vector2(rectTransform.rect.width / rectTransform.rect.height * heightUV, uvRect.height);
+        rawImage.uvRect = uvRect;
     }
 }

@@ -72,8 +72,8 @@ public class ScreenshotDisplayer : MonoBehaviour {
 
     public void ShowScreenshot(Texture image) {
         this.screeshot.texture = image;
-        var minSize = this.mRectTransform.sizeDelta.x > this.mRectTransform.sizeDelta.y ? this.mRectTransform.sizeDelta.x : this.mRectTransform.sizeDelta.y;
-        var maxScale = CommonFunction.GetMaxScaledInnerBoxSize(new Vector2(image.width, image.height), minSize.FillVector2());
+        var maxSize = this.mRectTransform.sizeDelta.x > this.mRectTransform.sizeDelta.y ? this.mRectTransform.sizeDelta.x : this.mRectTransform.sizeDelta.y;
+        var maxScale = CommonFunction.GetMaxScaledInnerBoxSize(new Vector2(image.width, image.height), maxSize.FillVector2());
         this.mRectTransform.sizeDelta = maxScale;
         this.mRectTransform.anchoredPosition = this.mRectTransform.anchoredPosition.SetX(maxScale.x * 0.75f);
         this.gameObject.SetActive(true);

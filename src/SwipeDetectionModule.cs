@@ -306,9 +306,9 @@ public class SwipeDetectionModule : MonoBehaviour {
             //distance should never be negative so use magnitude
             Vector2 currentSwipe = secondPressPos - firstPressPos;
             // Example: 0.5 × 28.35 means a swipe under about 14.2 pixels is ignored at 72 dpi.
-            var swipeLenght = currentSwipe.magnitude / dpcm;
+            var swipeLength = currentSwipe.magnitude / dpcm;
             //if the swipe is not long enough, ignore it
-            if ( swipeLenght < minSwipeLength ) {
+            if ( swipeLength < minSwipeLength ) {
                 if ( !triggerSwipeAtMinLength && Application.isEditor ) {
                 }
                 return;
