@@ -152,7 +152,7 @@ public class AudioPool : MonoBehaviour
     {
         for (int i = 0; i < instanceCount; i++)
         {
-            AudioPoolObject instance = (AudioPoolObject)(Instantiate(prefab, Vector3.zero, Quaternion.identity, transform));
+            AudioPoolObject instance = Instantiate(prefab, Vector3.zero, Quaternion.identity, transform);
             instance.pool = this;
             items.Push(instance);
             instance.gameObject.SetActive(false);
@@ -165,7 +165,7 @@ public class AudioPool : MonoBehaviour
         {
             while (CountInactive < instanceCount)
             {
-                AudioPoolObject instance = (AudioPoolObject)(Instantiate(prefab, Vector3.zero, Quaternion.identity, transform));
+                AudioPoolObject instance = Instantiate(prefab, Vector3.zero, Quaternion.identity, transform);
                 instance.gameObject.layer = gameObject.layer;
                 instance.pool = this;
                 items.Push(instance);

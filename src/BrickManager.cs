@@ -362,7 +362,7 @@ public class BrickManager : MonoBehaviour
 
             yield return null;
 
-            float aspectRatio = (float)Screen.width / (float)Screen.height;
+            float aspectRatio = (float)Screen.width / Screen.height;
 
             Point renderingResolution = new Point(Screen.width, Screen.height);
 

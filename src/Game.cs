@@ -164,7 +164,7 @@ public class Game : MonoBehaviour
 
     public void AnalyticsGameEnd(int score)
     {
-        Answers.LogLevelEnd("StackEnd", (double) score, true, new Dictionary<string, object>
+        Answers.LogLevelEnd("StackEnd", score, true, new Dictionary<string, object>
         {
             {"sessionTime", Time.time},
             {"gameTime", mGameTime},
