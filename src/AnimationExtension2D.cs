@@ -69,14 +69,12 @@ public static class AnimationExtension2D {
 
     public static RectData FlyIn(this RectTransform thisRectTransform, RectTransform canvasRect)
     {
-        RectData rectData = new RectData(thisRectTransform, canvasRect, true);
-        return rectData;
+        return new RectData(thisRectTransform, canvasRect, true);
     }
 
     public static RectData FlyOut(this RectTransform thisRectTransform, RectTransform canvasRect)
     {
-        RectData rectData = new RectData(thisRectTransform, canvasRect, false);
-        return rectData;
+        return new RectData(thisRectTransform, canvasRect, false);
     }
 
     public static Tweener Left(this RectData rectData, float duration, Ease ease, bool beginFromStart = true)

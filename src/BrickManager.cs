@@ -464,9 +464,7 @@ public class BrickManager : MonoBehaviour
         if (!Application.isPlaying)
             return;
 
-        var boolean = Random.Range(0, 2) == 0;
-
-        lastStartDirectionLeft = boolean;
+        lastStartDirectionLeft = Random.Range(0, 2) == 0;
     }
 
     private void Awake()

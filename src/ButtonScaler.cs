@@ -63,18 +63,15 @@ public class ButtonScaler : MonoBehaviour
 			if (minScale.x == 0)
 			{
 				minScale.x = transform.localScale.x;
-				minScale.x = transform.localScale.x;
 			}
 
 			if (minScale.y == 0)
 			{
 				minScale.y = transform.localScale.y;
-				minScale.y = transform.localScale.y;
 			}
 
 			if (minScale.z == 0)
 			{
-				minScale.z = transform.localScale.z;
 				minScale.z = transform.localScale.z;
 			}
 		}

@@ -40,13 +40,11 @@ public class Share : MonoBehaviour {
                 { "current", BrickManager.Instance.Score },
             }
         );
-        var eventName = "ShareScreenshot";
-        object eventDataObject = new Dictionary<string, object> {
+        Analytics.CustomEvent("ShareScreenshot", new Dictionary<string, object> {
             { "sessionTime", Time.time },
             { "gameTime", Game.Instance.GameTime },
             { "current", BrickManager.Instance.Score },
-        };
-        Analytics.CustomEvent(eventName, eventDataObject as IDictionary<string, object>);
+        });
     }
 
     private void SaveImage(Texture2D screenshot, string path) {

@@ -268,11 +268,10 @@ public class SwipeDetectionModule : MonoBehaviour {
     
     //a small calculation to determine if a vector is within a cardinal direction
     bool IsDirection(Vector2 direction, Vector2 cardinalDirection) {
-        float angle = fourDirAngle;
         // With both vectors normalized, the dot product is the cosine of the angle between them. A
         // value above 0.25 means within about 75.5 degrees, so a diagonal such as (0.6, 0.8)
         // matches both Right and Up.
-        return Vector2.Dot(direction, cardinalDirection) > angle;
+        return Vector2.Dot(direction, cardinalDirection) > fourDirAngle;
     }
 
     
