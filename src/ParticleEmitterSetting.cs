@@ -97,11 +97,10 @@ public class ParticleEmitterSetting : MonoBehaviour {
         }
 
         for (int i = 0; i < burst; i++) {
+            main.startColor = startColor;
             if (i == burstMinusOne) {
-                main.startColor = startColor;
                 this.targetParticleSystem.Emit(particles - particlesEmitted);
             } else {
-                main.startColor = startColor;
                 this.targetParticleSystem.Emit(particlesPerBurst);
             }
             this.onBurstIteration.Invoke();
